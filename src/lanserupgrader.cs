@@ -148,18 +148,25 @@ namespace Uppgrade_Tool
                             process2.StartInfo.RedirectStandardError = true;
                             process2.StartInfo.CreateNoWindow = true;
 
-                            process2.Start();
+                            try
+                            {
+                                process2.Start();
+
+                                System.Threading.Tasks.Task<string> errorOutput = process2.StandardError.ReadToEndAsync();
+
+                                standardOutputString = process2.StandardOutput.ReadToEnd();
+
+
+                                errorOutputString = errorOutput.Result;
 
 
 
-                            standardOutputString = process2.StandardOutput.ReadToEnd();
-
-
-                            errorOutputString = process2.StandardError.ReadToEnd();
-
-
-
-                            process2.WaitForExit();
+                                process2.WaitForExit();
+                            }
+                            catch (System.ComponentModel.Win32Exception ex)
+                            {
+                                errorOutputString = ex.Message;
+                            }
 
                             lblConsoleInfo.Text = errorOutputString;
                           

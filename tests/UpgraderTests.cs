@@ -122,12 +122,26 @@ namespace Uppgrade_Tool.Tests
         }
 
         [Fact]
-        public void UpgradeFailsWhenAvrdudeFails()
+        public void UpgradeFailsWhenAvrdudeFailsOrIsMissing()
         {
             File.Delete(Firmware);
             using (VelsavoUppgrader form = Upgrade())
             {
                 Assert.StartsWith("UPGRADE FAILED, remove the dongle", Field<Label>(form, "lblStatus").Text);
+            }
+            string path = Environment.GetEnvironmentVariable("PATH");
+            Environment.SetEnvironmentVariable("PATH", Environment.CurrentDirectory);
+            try
+            {
+                using (VelsavoUppgrader form = Upgrade())
+                {
+                    Assert.StartsWith("UPGRADE FAILED, remove the dongle", Field<Label>(form, "lblStatus").Text);
+                    Assert.Contains("avrdude", Field<Label>(form, "lblConsoleInfo").Text);
+                }
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("PATH", path);
             }
         }
 
