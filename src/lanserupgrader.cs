@@ -130,38 +130,38 @@ namespace Uppgrade_Tool
                         if (dataReceived[i] == 0x7e && dataReceived[i + 1] == 0xF2 && dataReceived[i + 2] == 0x03 && dataReceived[i + 3] == 0x01 && dataReceived[i + 4] == 0x03)
                         {
                             Disconnect();
-                            Process process2;
+                            Process avrdudeProcess;
 
                             lblStatus.Text = "UPGRADE RUNNING";
 
-                            process2 = new Process();
+                            avrdudeProcess = new Process();
 
 
-                            process2.StartInfo.FileName = "avrdude";
+                            avrdudeProcess.StartInfo.FileName = "avrdude";
                             String dir = Environment.CurrentDirectory;
-                            process2.StartInfo.WorkingDirectory = @dir;
+                            avrdudeProcess.StartInfo.WorkingDirectory = @dir;
                             String arg = "-VV -F -b 115200 -c stk500v1 -p atmega328p -P \"" + comboComPorts.SelectedItem.ToString().Replace("\"", "") + "\" -U flash:w:WirelessConfiguration.fw_uppgrade.encrypted.bin";
-                            process2.StartInfo.Arguments = arg;
+                            avrdudeProcess.StartInfo.Arguments = arg;
 
-                            process2.StartInfo.UseShellExecute = false;
-                            process2.StartInfo.RedirectStandardOutput = true;
-                            process2.StartInfo.RedirectStandardError = true;
-                            process2.StartInfo.CreateNoWindow = true;
+                            avrdudeProcess.StartInfo.UseShellExecute = false;
+                            avrdudeProcess.StartInfo.RedirectStandardOutput = true;
+                            avrdudeProcess.StartInfo.RedirectStandardError = true;
+                            avrdudeProcess.StartInfo.CreateNoWindow = true;
 
                             try
                             {
-                                process2.Start();
+                                avrdudeProcess.Start();
 
-                                System.Threading.Tasks.Task<string> errorOutput = process2.StandardError.ReadToEndAsync();
+                                System.Threading.Tasks.Task<string> errorOutput = avrdudeProcess.StandardError.ReadToEndAsync();
 
-                                standardOutputString = process2.StandardOutput.ReadToEnd();
+                                standardOutputString = avrdudeProcess.StandardOutput.ReadToEnd();
 
 
                                 errorOutputString = errorOutput.Result;
 
 
 
-                                process2.WaitForExit();
+                                avrdudeProcess.WaitForExit();
                             }
                             catch (System.ComponentModel.Win32Exception ex)
                             {
@@ -178,8 +178,8 @@ namespace Uppgrade_Tool
                             {
                                 lblStatus.Text = "UPGRADE FAILED, remove the dongle/sniffer from the USB and instert it again. Wait 10 atelast seconds before pressing connect after the device have been connected.";
                             }
-                            process2.Close();
-                            process2.Dispose();
+                            avrdudeProcess.Close();
+                            avrdudeProcess.Dispose();
 
 
                             myTimer2.Enabled = false;
