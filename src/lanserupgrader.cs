@@ -138,10 +138,8 @@ namespace Uppgrade_Tool
 
 
                             avrdudeProcess.StartInfo.FileName = "avrdude";
-                            String dir = Environment.CurrentDirectory;
-                            avrdudeProcess.StartInfo.WorkingDirectory = @dir;
-                            String arg = "-VV -F -b 115200 -c stk500v1 -p atmega328p -P \"" + comboComPorts.SelectedItem.ToString().Replace("\"", "") + "\" -U flash:w:WirelessConfiguration.fw_uppgrade.encrypted.bin";
-                            avrdudeProcess.StartInfo.Arguments = arg;
+                            avrdudeProcess.StartInfo.WorkingDirectory = Environment.CurrentDirectory;
+                            avrdudeProcess.StartInfo.Arguments = "-VV -F -b 115200 -c stk500v1 -p atmega328p -P \"" + comboComPorts.SelectedItem.ToString().Replace("\"", "") + "\" -U flash:w:WirelessConfiguration.fw_uppgrade.encrypted.bin";
 
                             avrdudeProcess.StartInfo.UseShellExecute = false;
                             avrdudeProcess.StartInfo.RedirectStandardOutput = true;
