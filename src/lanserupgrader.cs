@@ -84,7 +84,7 @@ namespace Uppgrade_Tool
             
                     Connect(comboComPorts.SelectedItem.ToString());
                     Byte[] buffer = new Byte[] { 0x7e, 0xF1, 0x02, 0x7e };
-                    _port.Write(buffer, 0, 4);
+                    _port.Write(buffer, 0, buffer.Length);
                     myTimer2.Interval = 5000;
                     myTimer2.Enabled = true;
                     lblStatus.Text = "UPGRADE STARTING";
