@@ -34,7 +34,7 @@ namespace Uppgrade_Tool
             this.comboComPorts.Size = new System.Drawing.Size(121, 21);
             this.comboComPorts.TabIndex = 62;
             this.comboComPorts.SelectedIndexChanged += new System.EventHandler(this.comboComPorts_SelectedIndexChanged);
-            this.comboComPorts.MouseDown += new System.Windows.Forms.MouseEventHandler(this.comboComPorts_MouseClick);
+            this.comboComPorts.MouseDown += new System.Windows.Forms.MouseEventHandler(this.comboComPorts_MouseDown);
             // 
             // label31
             // 

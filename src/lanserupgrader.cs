@@ -57,7 +57,7 @@ namespace Uppgrade_Tool
 
 
 
-        private void comboComPorts_MouseClick(object sender, MouseEventArgs e)
+        private void comboComPorts_MouseDown(object sender, MouseEventArgs e)
         {
             comboComPorts.Items.Clear();
             foreach (string port in System.IO.Ports.SerialPort.GetPortNames())
